@@ -1,0 +1,47 @@
+using System;
+using Newtonsoft.Json.Linq;
+using RestSharp;
+using System.IO;
+using Newtonsoft.Json;
+using System.Threading;
+
+namespace RendaZo.Services
+{
+    public class NhsoClass : INhsoClass
+    {
+        private readonly ISmartHealthID _smartHealthId;
+
+        public NhsoClass(ISmartHealthID smartHealthId)
+        {
+            _smartHealthId = smartHealthId;
+        }
+        public string UCSearch(string pid)
+        {
+            string json = File.ReadAllText("nhsoToken.txt");
+            JObject nhsoToken = JObject.Parse(json);
+
+            if (string.IsNullOrEmpty(_smartHealthId.Token))
+            {
+                _smartHealthId.Token = _smartHealthId.GetToken();
+            }
+
+            var client = new RestClient("https://smarthealth.service.moph.go.th/phps/api/nhsodata/v1/search_by_pid?userPersonId=" + nhsoToken["Cid"] + "&smctoken=" + nhsoToken["Token"] + "&personId=" + pid + "");
+
+            client.Timeout = -1;
+            var request = new RestRequest(Method.GET);
+            request.AddHeader("jwt-token", _smartHealthId.Token);
+
+            IRestResponse response = client.Execute(request);
+            JObject jsonMOPH = JObject.Parse(response.Content);
+            try
+            {
+                if (Boolean.Parse(jsonMOPH["error"].ToString()) == true)
+                {
+                    _smartHealthId.Token = _smartHealthId.GetToken();//refresh token;
+                }
+            }
+            catch { };
+            return JsonConvert.SerializeObject(jsonMOPH);
+        }
+    }
+}
