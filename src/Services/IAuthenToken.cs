@@ -1,0 +1,7 @@
+namespace RendaZo.Services
+{
+    public interface IAuthenToken
+    {
+        bool CheckToken(string token);
+    }
+}

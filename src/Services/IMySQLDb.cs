@@ -1,0 +1,11 @@
+using System.Data;
+
+namespace RendaZo.Services
+{
+    public interface IMySQLDb
+    {
+        DataTable GetData(string sqlCommnad);
+        string GetDataToJson(string sqlCommand);
+        void ExcuteCommand(string sqlCommand);
+    }
+}

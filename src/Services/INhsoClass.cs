@@ -1,0 +1,7 @@
+namespace RendaZo.Services
+{
+    public interface INhsoClass
+    {
+        string UCSearch(string pid);
+    }
+}

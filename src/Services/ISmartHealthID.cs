@@ -1,0 +1,8 @@
+namespace RendaZo.Services
+{
+    public interface ISmartHealthID
+    {
+        string Token { get; set; }
+        string GetToken();
+    }
+}
