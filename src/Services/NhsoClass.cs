@@ -4,16 +4,19 @@ using RestSharp;
 using System.IO;
 using Newtonsoft.Json;
 using System.Threading;
+using Microsoft.Extensions.Configuration;
 
 namespace RendaZo.Services
 {
     public class NhsoClass : INhsoClass
     {
         private readonly ISmartHealthID _smartHealthId;
+        private readonly IConfiguration _configuration;
 
-        public NhsoClass(ISmartHealthID smartHealthId)
+        public NhsoClass(ISmartHealthID smartHealthId, IConfiguration configuration)
         {
             _smartHealthId = smartHealthId;
+            _configuration = configuration;
         }
         public string UCSearch(string pid)
         {
@@ -25,7 +28,7 @@ namespace RendaZo.Services
                 _smartHealthId.Token = _smartHealthId.GetToken();
             }
 
-            var client = new RestClient("https://smarthealth.service.moph.go.th/phps/api/nhsodata/v1/search_by_pid?userPersonId=" + nhsoToken["Cid"] + "&smctoken=" + nhsoToken["Token"] + "&personId=" + pid + "");
+            var client = new RestClient(_configuration["SmartHealthUrl"] + "/phps/api/nhsodata/v1/search_by_pid?userPersonId=" + nhsoToken["Cid"] + "&smctoken=" + nhsoToken["Token"] + "&personId=" + pid + "");
 
             client.Timeout = -1;
             var request = new RestRequest(Method.GET);

@@ -2,11 +2,18 @@ using System;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using Newtonsoft.Json;
+using Microsoft.Extensions.Configuration;
 
 namespace RendaZo.Services
 {
     public class SmartHealthID : ISmartHealthID
     {
+        private readonly IConfiguration _configuration;
+
+        public SmartHealthID(IConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
         private string _token;
         public string Token
         {
@@ -22,7 +29,7 @@ namespace RendaZo.Services
 
         public string GetToken()
         {
-            var client = new RestClient("https://smarthealth.service.moph.go.th/phps/public/api/v3/gettoken");
+            var client = new RestClient(_configuration["SmartHealthUrl"] + "/phps/public/api/v3/gettoken");
             client.Timeout = -1;
             var request = new RestRequest(Method.POST);
             request.AddHeader("Content-Type", "application/json");
