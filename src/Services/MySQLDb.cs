@@ -24,32 +24,38 @@ namespace RendaZo.Services
         }
         public void ExcuteCommand(string sqlCommand)
         {
-            if (MyConnection.State == ConnectionState.Closed)
+            lock (MyConnection)
             {
-                MyConnection.Open();
-            }
+                if (MyConnection.State == ConnectionState.Closed)
+                {
+                    MyConnection.Open();
+                }
 
-            MySqlCommand cmd = new MySqlCommand();
-            cmd.CommandText = sqlCommand;
-            cmd.CommandType = CommandType.Text;
-            cmd.Connection = MyConnection;
-            cmd.ExecuteNonQuery();
-            return;
+                MySqlCommand cmd = new MySqlCommand();
+                cmd.CommandText = sqlCommand;
+                cmd.CommandType = CommandType.Text;
+                cmd.Connection = MyConnection;
+                cmd.ExecuteNonQuery();
+                return;
+            }
         }
 
 
         public DataTable GetData(string sqlCommnad)
         {
-            if (MyConnection.State == ConnectionState.Closed)
+            lock (MyConnection)
             {
-                MyConnection.Open();
-            }
+                if (MyConnection.State == ConnectionState.Closed)
+                {
+                    MyConnection.Open();
+                }
 
-            MySqlCommand cmd = new MySqlCommand(sqlCommnad, MyConnection);
-            MySqlDataAdapter sda = new MySqlDataAdapter(cmd);
-            DataTable dt = new DataTable();
-            sda.Fill(dt);
-            return dt;
+                MySqlCommand cmd = new MySqlCommand(sqlCommnad, MyConnection);
+                MySqlDataAdapter sda = new MySqlDataAdapter(cmd);
+                DataTable dt = new DataTable();
+                sda.Fill(dt);
+                return dt;
+            }
         }
 
         public List<JObject> toJObject(DataTable data)

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace RendaZo.Tests
 {
-    // The program keeps one database connection for all requests: the tests share one collection so as not to race on it.
+    // The tests share the stand-in database's rows: one collection, so that they don't run at once.
     [Collection("HIS database")]
     public class ApiTests : IClassFixture<WebApplicationFactory<Startup>>
     {
@@ -114,6 +114,10 @@ namespace RendaZo.Tests
         {
             string answer = await Send(HttpMethod.Post, "api/GetData", Token, new Dictionary<string, string> { ["sqlCommand"] = "SELECT code, NAME FROM hos.clinic WHERE code IN ('T1', 'T2') ORDER BY code" });
             Assert.Equal("[{\"code\":\"T1\",\"NAME\":\"Test clinic B\"},{\"code\":\"T2\",\"NAME\":\"Test clinic A\"}]", answer);
+
+            // requests at the same time share the program's one connection
+            string[] answers = await Task.WhenAll(Enumerable.Range(0, 20).Select(i => Send(HttpMethod.Post, "api/GetData", Token, new Dictionary<string, string> { ["sqlCommand"] = "SELECT code, NAME FROM hos.clinic WHERE code IN ('T1', 'T2') ORDER BY code" })));
+            Assert.All(answers, a => Assert.Equal(answer, a));
         }
 
         [Fact]
