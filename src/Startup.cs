@@ -25,6 +25,7 @@ namespace RendaZo
             services.AddSingleton<IBridezoClass, BridezoClass>();
             services.AddTransient<INhsoClass, NhsoClass>();
             services.AddSingleton<ISmartHealthID, SmartHealthID>();
+            services.AddProblemDetails();
         }
 
         // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.
@@ -36,7 +37,7 @@ namespace RendaZo
             }
             else
             {
-                app.UseDeveloperExceptionPage();
+                app.UseExceptionHandler();
             }
 
             app.UseRouting();

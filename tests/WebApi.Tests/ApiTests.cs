@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
@@ -16,12 +17,14 @@ namespace RendaZo.Tests
     public class ApiTests : IClassFixture<WebApplicationFactory<Startup>>
     {
         private const string Token = "YOUR_API_TOKEN";
+        private readonly WebApplicationFactory<Startup> _factory;
         private readonly HttpClient _client;
         private readonly IServiceProvider _services;
         private readonly IMySQLDb _db;
 
         public ApiTests(WebApplicationFactory<Startup> factory)
         {
+            _factory = factory;
             _client = factory.CreateClient();
             _services = factory.Services;
             _db = _services.GetRequiredService<IMySQLDb>();
@@ -118,6 +121,13 @@ namespace RendaZo.Tests
             // requests at the same time share the program's one connection
             string[] answers = await Task.WhenAll(Enumerable.Range(0, 20).Select(i => Send(HttpMethod.Post, "api/GetData", Token, new Dictionary<string, string> { ["sqlCommand"] = "SELECT code, NAME FROM hos.clinic WHERE code IN ('T1', 'T2') ORDER BY code" })));
             Assert.All(answers, a => Assert.Equal(answer, a));
+
+            // a query that fails shows no details of the program outside development
+            using HttpClient production = _factory.WithWebHostBuilder(builder => builder.UseEnvironment("Production")).CreateClient();
+            production.DefaultRequestHeaders.Add("token", Token);
+            HttpResponseMessage failed = await production.PostAsync("api/GetData", new FormUrlEncodedContent(new Dictionary<string, string> { ["sqlCommand"] = "SELECT nothing FROM nowhere" }));
+            Assert.Equal(500, (int)failed.StatusCode);
+            Assert.DoesNotContain("MySqlException", await failed.Content.ReadAsStringAsync());
         }
 
         [Fact]
