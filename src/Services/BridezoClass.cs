@@ -74,7 +74,7 @@ namespace RendaZo.Services
 
             DataTable dataTableUser = _condb.GetData(sql);
             JObject json = new JObject();
-            for (int i = 0; i < dataTableUser.Columns.Count; i++)
+            for (int i = 0; dataTableUser.Rows.Count > 0 && i < dataTableUser.Columns.Count; i++)
             {
                 json.Add(dataTableUser.Columns[i].ColumnName, dataTableUser.Rows[0][i].ToString());
             }
@@ -87,7 +87,7 @@ namespace RendaZo.Services
 
             DataTable dataTableUser = _condb.GetData(sql);
             JObject json = new JObject();
-            for (int i = 0; i < dataTableUser.Columns.Count; i++)
+            for (int i = 0; dataTableUser.Rows.Count > 0 && i < dataTableUser.Columns.Count; i++)
             {
                 json.Add(dataTableUser.Columns[i].ColumnName, dataTableUser.Rows[0][i].ToString());
             }
