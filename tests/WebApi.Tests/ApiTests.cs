@@ -115,11 +115,12 @@ namespace RendaZo.Tests
         [Fact]
         public async Task GetDataAnswersTheRows()
         {
-            string answer = await Send(HttpMethod.Post, "api/GetData", Token, new Dictionary<string, string> { ["sqlCommand"] = "SELECT code, NAME FROM hos.clinic WHERE code IN ('T1', 'T2') ORDER BY code" });
+            Dictionary<string, string> form = new Dictionary<string, string> { ["sqlCommand"] = "SELECT code, NAME FROM hos.clinic WHERE code IN ('T1', 'T2') ORDER BY code" };
+            string answer = await Send(HttpMethod.Post, "api/GetData", Token, form);
             Assert.Equal("[{\"code\":\"T1\",\"NAME\":\"Test clinic B\"},{\"code\":\"T2\",\"NAME\":\"Test clinic A\"}]", answer);
 
             // requests at the same time share the program's one connection
-            string[] answers = await Task.WhenAll(Enumerable.Range(0, 20).Select(i => Send(HttpMethod.Post, "api/GetData", Token, new Dictionary<string, string> { ["sqlCommand"] = "SELECT code, NAME FROM hos.clinic WHERE code IN ('T1', 'T2') ORDER BY code" })));
+            string[] answers = await Task.WhenAll(Enumerable.Range(0, 20).Select(i => Send(HttpMethod.Post, "api/GetData", Token, form)));
             Assert.All(answers, a => Assert.Equal(answer, a));
 
             // a query that fails shows no details of the program outside development
