@@ -4,7 +4,7 @@ namespace RendaZo.Services
 {
     public interface IMySQLDb
     {
-        DataTable GetData(string sqlCommnad);
+        DataTable GetData(string sqlCommand);
         string GetDataToJson(string sqlCommand);
         void ExcuteCommand(string sqlCommand);
     }

@@ -41,7 +41,7 @@ namespace RendaZo.Services
         }
 
 
-        public DataTable GetData(string sqlCommnad)
+        public DataTable GetData(string sqlCommand)
         {
             lock (MyConnection)
             {
@@ -50,7 +50,7 @@ namespace RendaZo.Services
                     MyConnection.Open();
                 }
 
-                MySqlCommand cmd = new MySqlCommand(sqlCommnad, MyConnection);
+                MySqlCommand cmd = new MySqlCommand(sqlCommand, MyConnection);
                 MySqlDataAdapter sda = new MySqlDataAdapter(cmd);
                 DataTable dt = new DataTable();
                 sda.Fill(dt);
