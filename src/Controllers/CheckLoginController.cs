@@ -40,9 +40,8 @@ namespace RendaZo.Controllers
         {
             if (_authenToken.CheckToken(token) == true)
             {
-                string PassConvert = password;
                 int netPass = 0;
-                foreach (char s in PassConvert)
+                foreach (char s in password)
                 {
                     netPass = netPass + s;
                 }

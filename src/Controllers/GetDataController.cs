@@ -34,8 +34,7 @@ namespace RendaZo.Controllers
         {
             if (_authenToken.CheckToken(token))
             {
-                string result = _mysql.GetDataToJson(sqlCommand);
-                return result;
+                return _mysql.GetDataToJson(sqlCommand);
             }
             else
             {
