@@ -36,7 +36,6 @@ namespace RendaZo.Services
                 cmd.CommandType = CommandType.Text;
                 cmd.Connection = MyConnection;
                 cmd.ExecuteNonQuery();
-                return;
             }
         }
 
@@ -66,7 +65,7 @@ namespace RendaZo.Services
                 JObject json = new JObject();
                 for (int j = 0; j < data.Columns.Count; j++)
                 {
-                    json.Add(data.Columns[j].ColumnName.ToString(), data.Rows[i][j].ToString());
+                    json.Add(data.Columns[j].ColumnName, data.Rows[i][j].ToString());
                 }
                 jObjectlist.Add(json);
             }
