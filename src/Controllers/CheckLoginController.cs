@@ -38,7 +38,7 @@ namespace RendaZo.Controllers
         [HttpPost]
         public async Task<string> Post([FromHeader] string token, [FromForm] string username, [FromForm] string password)
         {
-            if (_authenToken.CheckToken(token) == true)
+            if (_authenToken.CheckToken(token))
             {
                 int netPass = 0;
                 foreach (char s in password)

@@ -38,7 +38,7 @@ namespace RendaZo.Services
             JObject jsonMOPH = JObject.Parse(response.Content);
             try
             {
-                if (Boolean.Parse(jsonMOPH["error"].ToString()) == true)
+                if (Boolean.Parse(jsonMOPH["error"].ToString()))
                 {
                     _smartHealthId.Token = _smartHealthId.GetToken();//refresh token;
                 }
