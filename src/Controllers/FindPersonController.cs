@@ -17,7 +17,9 @@ namespace RendaZo.Controllers
         {
             _authen = authen;
             _condb = condb;
-        }// GET: api/FindPerson
+        }
+
+        // GET: api/FindPerson
         [HttpGet]
         public string Get([FromHeader] string token, string hn, string cid)
         {
